@@ -1,0 +1,20 @@
+using System;
+using System.Text;
+
+/// <summary>
+/// The start: builds the menu, then reads commands, one a line, until the input ends.
+/// </summary>
+public static class Program
+{
+    public static void Main()
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        Host.Start();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Console.WriteLine("> " + line);
+            foreach (var output in Host.Run(line)) Console.WriteLine(output);
+        }
+    }
+}

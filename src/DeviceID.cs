@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DeviceID
+{
+    public static string Get()
+    {
+        return SystemInfo.deviceUniqueIdentifier;
+    }
+}

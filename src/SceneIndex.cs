@@ -1,0 +1,5 @@
+public enum SceneIndex
+{
+    Login = 0,
+    Game = 1,
+}
