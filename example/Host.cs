@@ -105,7 +105,7 @@ public static class Host
         var center = new Vector2(Engine.ScreenWidth / 2, Engine.ScreenHeight / 2);
         var step = direction == "up" ? new Vector2(0, 40) : direction == "down" ? new Vector2(0, -40)
             : direction == "left" ? new Vector2(-40, 0) : new Vector2(40, 0);
-        for (int i = 0; i <= 6; i++)
+        for (int i = 0; i < 6; i++)
         {
             Engine.Mouse(true, center + step * i);
             Engine.Frame(FrameTime);
@@ -129,7 +129,7 @@ public static class Host
             foreach (var c in g.GetComponents<Behaviour>())
             {
                 if (!c.enabled) continue;
-                if (c is Text) lines.Add(path + ": " + ((Text)c).text);
+                if (c is Text) lines.Add(path + ": " + ((Text)c).text.Replace("\n", "\\n"));
                 else if (c is Image && ((Image)c).sprite != null) lines.Add(path + ": " + ((Image)c).sprite.name);
                 else if (c is Toggle) lines.Add(path + ": " + (((Toggle)c).isOn ? "on" : "off"));
                 else if (c is InputField) lines.Add(path + ": " + ((InputField)c).text);
