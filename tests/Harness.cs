@@ -14,12 +14,18 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
-    protected GameTest(bool start = true)
+    protected GameTest()
     {
-        Engine.Reset();
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         UnityEngine.Random.InitState(7);
+        Relaunch();
+    }
+
+    /// <summary>Starts the game again on the same phone: its prefs stay, all else is new.</summary>
+    protected static void Relaunch()
+    {
+        Engine.Reset();
         foreach (var f in new[] { "PlayerManager.inst_", "AvatarManager.inst_", "NeverDestroyPlug.launched_", "Waiting.show_" })
         {
             var parts = f.Split('.');
@@ -30,13 +36,8 @@ public abstract class GameTest : IDisposable
         queue.GetType().GetMethod("Clear").Invoke(queue, null);
         var table = typeof(Stage).Assembly.GetType("MessengerInternal").GetField("eventTable_", BindingFlags.Static | BindingFlags.NonPublic);
         ((System.Collections.IDictionary)table.GetValue(null)).Clear();
-        ActorController.Clean();
-        NameController.Clean();
-        if (start)
-        {
-            Host.Start();
-            Run("wait 1");
-        }
+        Host.Start();
+        Run("wait 1");
     }
 
     /// <summary>Runs example commands; returns what the last one printed.</summary>
