@@ -70,3 +70,20 @@ public abstract class GameTest : IDisposable
         Assert.Empty(Engine.Errors);
     }
 }
+
+/// <summary>Rounds after the tutorial was seen, unless a test wants the first run.</summary>
+public abstract class RoundTest : GameTest
+{
+    protected static Actor Player { get { return ActorController.Inst().GetActor(OID.MainPlayer); } }
+
+    protected static void StartRound(string button)
+    {
+        PlayerPrefs.SetInt("stage_guide", 1);
+        Run("tap " + button, "wait 0.2");
+    }
+
+    protected static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+}
