@@ -15,7 +15,8 @@ public static class Host
 
     public static void Start()
     {
-        Engine.Servers[new Uri(NetworkService.MsgUrl).Host] = new GameServer().Handle;
+        string host = new Uri(NetworkService.MsgUrl).Host;
+        if (!Engine.Servers.ContainsKey(host)) Engine.Servers[host] = new GameServer().Handle;
         Scenes.Register();
         Engine.LoadScene((int)SceneIndex.Login);
         Engine.Frame(FrameTime);

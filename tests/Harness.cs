@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         UnityEngine.Random.InitState(7);
+        Engine.Servers.Clear();
         Relaunch();
     }
 
