@@ -389,7 +389,7 @@ namespace UnityEngine
         }
 
         /// <summary>Builds objects with Awake held back until every object and field is set.</summary>
-        public static void Build(Action build)
+        static void Build(Action build)
         {
             building_++;
             try { build(); }

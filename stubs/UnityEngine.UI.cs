@@ -142,12 +142,11 @@ namespace UnityEngine.EventSystems
         public static EventSystem current;
 
         public GameObject currentSelectedGameObject;
-        /// <summary>Not a Unity API: set by the host while a touch is on a UI element.</summary>
-        public bool PointerOverUI;
 
         void Awake() { current = this; }
 
-        public bool IsPointerOverGameObject() { return PointerOverUI; }
+        /// <summary>The host's swipes start on the open screen; its taps reach buttons directly.</summary>
+        public bool IsPointerOverGameObject() { return false; }
     }
 }
 

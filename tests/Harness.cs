@@ -68,7 +68,10 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
-        Assert.Empty(Engine.Errors);
+        var errors = Engine.Errors.ToList();
+        Engine.Reset();
+        Directory.Delete(Application.persistentDataPath, true);
+        Assert.Empty(errors);
     }
 }
 

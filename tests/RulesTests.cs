@@ -172,7 +172,7 @@ public class ScoreTests : RoundTest
     public void GameOverBandsMapShareToPlayersBeaten()
     {
         StartRound("PlayFree");
-        var over = Object.FindObjectsOfType(typeof(Stage)).Cast<Stage>().First().GameOver;
+        var over = Stage.Inst.GameOver;
         var rank = typeof(PanelGameOver).GetMethod("GetRank", BindingFlags.Instance | BindingFlags.NonPublic);
         float Band(float p) => (float)rank.Invoke(over, new object[] { p });
         Assert.Equal(0.075f, Band(0.05f), 4);
