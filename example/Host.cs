@@ -28,7 +28,7 @@ public static class Host
         string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         var output = new List<string>();
         if (words.Length == 0) return output;
-        switch (words[0])
+        switch (words.Length > 1 || words[0] == "show" ? words[0] : string.Empty)
         {
             case "tap":
                 if (!Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 0)) output.Add("no active button or toggle " + line.Substring(4));

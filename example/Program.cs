@@ -14,7 +14,15 @@ public static class Program
         while ((line = Console.ReadLine()) != null)
         {
             Console.WriteLine("> " + line);
-            foreach (var output in Host.Run(line)) Console.WriteLine(output);
+            try
+            {
+                foreach (var output in Host.Run(line)) Console.WriteLine(output);
+            }
+            catch (Exception e)
+            {
+                // As Unity logs a script's exception and goes on.
+                Console.Error.WriteLine(e);
+            }
         }
     }
 }
