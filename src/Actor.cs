@@ -189,6 +189,7 @@ public class Actor : MonoBehaviour
         ResetRealmRect();
         stage_.ResetTileBorderTypes(realm_, this);
         dead_ = false;
+        pathBurning_ = false;
 
         avatar_.OnActorBirth();
 
@@ -459,7 +460,7 @@ public class Actor : MonoBehaviour
 
             if (!nextTile_.HasValue)
             {
-                return;
+                break;
             }
 
             delta = nextTilePos_ - pos;
@@ -570,8 +571,8 @@ public class Actor : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
 
         bodyBurning_ = false;
-        // A burning actor standing on its own land survives.
-        if (stage_.data.GetTile(tile_).owner != ID)
+        // A burning actor standing on its own land survives; one killed meanwhile credits no kill.
+        if (!dead_ && stage_.data.GetTile(tile_).owner != ID)
         {
             Die();
             // A zero killer or self-inflicted burn credits no kill.

@@ -35,6 +35,9 @@ public class ConfirmPopup : MonoBehaviour
     void Awake()
     {
         inst_ = this;
+        // A new scene's popup has nothing on screen, so requests still queued in the scene left are
+        // dropped.
+        queue_.Clear();
         root_ = transform.GetChild(0).gameObject;
         text_ = root_.transform.GetChild(0).GetComponent<Text>();
         enabled = false;

@@ -81,10 +81,10 @@ public class NetworkService {
 
         Waiting.Hide();
 
-        if (!string.IsNullOrEmpty(www.error))
+        if (!IsResponseValid(www))
         {
-			// On a transport error the callback is not called; confirming the popup resends the
-			// same message in a new coroutine.
+			// On a transport error or an empty body the callback is not called; confirming the popup
+			// resends the same message in a new coroutine.
 			ConfirmPopup.Show ("网络连接已断开，请稍后重试", () => {
                 NeverDestroy.Inst.StartCoroutine(Send(msgName,args,callback));
 			}, null, false);

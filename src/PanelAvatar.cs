@@ -34,8 +34,8 @@ public class PanelAvatar : PanelBase
     {
         money_.text = PlayerManager.Inst.Money.ToString();
         Messenger<int>.AddListener("UpdateCrystal", OnMoneyUpdate);
-        // Prices are requested once per panel lifetime; the empty dictionary marks the request as
-        // sent.
+        // Prices are requested once per panel lifetime, or again after a failed reply; the empty
+        // dictionary marks the request as sent.
         if(avatarPrices_ == null)
         {
             avatarPrices_ = new Dictionary<int, int>();
@@ -57,6 +57,13 @@ public class PanelAvatar : PanelBase
 
     private void OnLoadPrices(JsonData data, int error)
     {
+        // A failed or empty reply leaves the shop empty and lets the next open ask again.
+        if (error != 0 || data == null)
+        {
+            avatarPrices_ = null;
+            return;
+        }
+
         foreach(string key in data.Keys)
         {
             // Server keys are skin IDs as strings, values are prices.
@@ -83,6 +90,12 @@ public class PanelAvatar : PanelBase
 
     public void OnSelectTab(int i)
     {
+        // Tabs do nothing until the price reply has built the items.
+        if (tabItems_ == null)
+        {
+            return;
+        }
+
         Buttons[i].interactable = false;
         // Order matters when i equals selectedIndex_: the tab ends up interactable.
         Buttons[selectedIndex_].interactable = true;

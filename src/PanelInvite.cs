@@ -11,13 +11,19 @@ public class PanelInvite : PanelBase
 
     public Text Desc;
 
+    private string descFormat_;
+
     protected override void OnOpen()
     {
         // Cleared on every open, so a name typed earlier is never resubmitted.
         Input.text = string.Empty;
-        // Desc.text is the format template with {0} for the nickname, and the filled-in text
-        // replaces it.
-        Desc.text = string.Format(Desc.text, PlayerManager.Inst.NickName);
+        // Desc.text is the format template with {0} for the nickname; it is kept from the first open,
+        // so each open fills in the current nickname.
+        if (descFormat_ == null)
+        {
+            descFormat_ = Desc.text;
+        }
+        Desc.text = string.Format(descFormat_, PlayerManager.Inst.NickName);
     }
 
     public void InviteQQ()

@@ -40,6 +40,11 @@ public class PanelPersonal : PanelBase
         WWW www = new WWW(url);
         // Yields until the download finishes, whether it succeeded or not.
         yield return www;
+        // A failed download keeps the portrait shown.
+        if (www.error != null)
+        {
+            yield break;
+        }
         Trace.Log(www.text);
         Trace.Log(www.texture.ToString());
 

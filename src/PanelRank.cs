@@ -106,8 +106,9 @@ public class PanelRank : PanelBase
         int iMode = (int)mode_;
         int icategory = (int)category_;
         var data = data_[iMode];
-        var dirty = itemsDirty_[iMode, icategory];
-        // Dirty is only set after data arrives, so a dirty rebuild always has non-null data.
+        // A reopen clears the data but not the dirty flags, so a dirty list waits for the reply to be
+        // rebuilt.
+        var dirty = data != null && itemsDirty_[iMode, icategory];
         if (dirty)
         {
             itemsDirty_[iMode, icategory] = false;
@@ -164,6 +165,13 @@ public class PanelRank : PanelBase
                 image.GetComponent<PanelRankItem>()
                     .SetRankAndData(i, category_, data[i]);
             }
+
+            // Rows beyond a shorter ranking are removed, so they neither show nor count in the height.
+            for (int i = data.Count; i < items.Count; ++i)
+            {
+                Destroy(items[i]);
+            }
+            items.RemoveRange(data.Count, items.Count - data.Count);
         }
 
 

@@ -139,6 +139,7 @@ public class PlayerManager {
         // Mode value 0 is "free", any other "limit"; the value also indexes the two-entry best
         // arrays.
         string mode = ((int)CurrentGameMode == 0) ? "free" : "limit";
+        int iMode = (int)CurrentGameMode;
 
         float bestPercent = BestPercent[(int)CurrentGameMode];
         float bestKill = BestKill[(int)CurrentGameMode];
@@ -157,9 +158,9 @@ public class PlayerManager {
                 if (error == 0)
                 {
                     Trace.Log("update best percent " + CurrentGameMode + " " + bestPercent + ">>" + percent);
-                    // The local best changes only after the server accepts; CurrentGameMode is
-                    // read when the reply arrives, not when sent.
-                    BestPercent[(int)CurrentGameMode] = percent;
+                    // The local best changes only after the server accepts, in the mode it was
+                    // sent for.
+                    BestPercent[iMode] = percent;
                 }
                 
             });
@@ -177,7 +178,7 @@ public class PlayerManager {
             {
                 if (error == 0)
                 {
-                    BestKill[(int)CurrentGameMode] = kill;
+                    BestKill[iMode] = kill;
                     Trace.Log("update best kill " + CurrentGameMode + " " + bestKill + ">>" + kill);
                 }
             });

@@ -144,9 +144,9 @@ public class RobotAI : MonoBehaviour {
 					continue;
 				}
 
-				// Threatening() is read on this opponent's own actor, not on the one found.
+				// Threatening() is read on the actor found, so a burning or dead one is not attacked.
 				if (td.passenger != 0 && td.passenger != actor_.ID
-					&& ActorController.Inst().GetActor(actor_.ID).Threatening()) {
+					&& ActorController.Inst().GetActor(td.passenger).Threatening()) {
 					dist = i;
 					eDir = item.Key;
 					return;

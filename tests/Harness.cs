@@ -33,8 +33,6 @@ public abstract class GameTest : IDisposable
             var field = typeof(Stage).Assembly.GetType(parts[0]).GetField(parts[1], BindingFlags.Static | BindingFlags.NonPublic);
             field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
         }
-        var queue = typeof(ConfirmPopup).GetField("queue_", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        queue.GetType().GetMethod("Clear").Invoke(queue, null);
         var table = typeof(Stage).Assembly.GetType("MessengerInternal").GetField("eventTable_", BindingFlags.Static | BindingFlags.NonPublic);
         ((System.Collections.IDictionary)table.GetValue(null)).Clear();
         Host.Start();

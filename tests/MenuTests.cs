@@ -123,6 +123,13 @@ public class MenuTests : GameTest
     [Fact]
     public void J10_SkinShopBuysAndSwitchesTheSkinInUse()
     {
+        // A failed price list leaves the shop empty, and the next open asks again.
+        string host = new System.Uri(NetworkService.MsgUrl).Host;
+        var server = Engine.Servers[host];
+        Engine.Servers[host] = (path, form) => path.EndsWith("shopList") ? "{\"error\":6}" : server(path, form);
+        Run("tap BtnAvatar", "wait 0.5", "tap TabOwn", "tap Close");
+        Assert.Null(Screen("Canvas/UIMgr/Avatar/Items/Item(Clone)/Price"));
+        Engine.Servers[host] = server;
         Run("tap BtnAvatar", "wait 0.5");
         var prices = Host.Show().Where(l => l.EndsWith("/Price: " + l.Split(' ').Last())).Select(l => l.Split(' ').Last()).ToList();
         Assert.Equal(AvatarManager.Inst.Items.Count - 1, prices.Count);
@@ -149,6 +156,9 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { "阿飞", "小龙虾", "Lily" }, Rows("Name"));
         Run("tap Limit", "wait 0.5");
         Assert.Equal(new[] { "9", "5", "3" }, Rows("Value"));
+        // Reopened, the category not yet shown in this mode waits for the new reply.
+        Run("tap Close", "tap BtnRank", "tap Percent", "wait 0.5");
+        Assert.Equal(new[] { "Lily", "阿飞", "小龙虾" }, Rows("Name"));
     }
 
     static string[] Rows(string field)
@@ -190,5 +200,11 @@ public class MenuTests : GameTest
         Run("net on", "tap OK", "wait 0.5");
         Assert.Null(Screen("Canvas/UIMgr/Others/Waiting/Spinner"));
         Assert.Equal("小龙虾", Screen("Canvas/UIMgr/Rank/List/Row(Clone)/Name"));
+        // A dialog still open when the scene changes does not hold back the next scene's dialogs.
+        PlayerPrefs.SetInt("stage_guide", 1);
+        Run("net off", "tap Close", "tap BtnRank", "wait 1.5", "tap Close", "tap PlayFree", "wait 16");
+        Assert.Equal("网络连接已断开，请稍后重试", Screen("Canvas/Confirm/Root/Text"));
+        Run("net on", "tap OK", "wait 0.5");
+        Assert.Equal((float)ActorController.Inst().GetActor(OID.MainPlayer).RealmAlive / Stage.Inst.TileArea, PlayerManager.Inst.BestPercent[0]);
     }
 }

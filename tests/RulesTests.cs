@@ -93,6 +93,14 @@ public class LandTests : RoundTest
         bot.OnUpdateNextTile(new Tile(50, 40), 0);
         turn = Field<int>(bot, "dirNext_");
         Assert.True(turn == 1 || turn == 3);
+        // Every sixth tile a bot heads for a living actor found within five tiles, whatever its own state.
+        var ai = bot.GetComponent<RobotAI>();
+        typeof(RobotAI).GetField("attackCD_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ai, 1);
+        bot.Die();
+        Stage.Inst.data.GetTile(32, 30).passenger = 3;
+        bot.OnUpdateNextTile(new Tile(30, 30), 0);
+        Assert.Equal(1, Field<int>(bot, "dirNext_"));
+        Assert.Equal(2, Field<int>(ai, "waiting_"));
     }
 
     [Fact]
