@@ -132,7 +132,7 @@ public class SgTerrainData {
 	}
 
 
-	Tile[] CreateSquare(int x, int y, int w, int h) {
+	public Tile[] CreateSquare(int x, int y, int w, int h) {
 		Tile[] ret = new Tile[w * h];
 		for (int i = 0; i < h; i++) {
 			for (int j = 0; j < w; j++) {

@@ -156,12 +156,12 @@ public class Stage : MonoBehaviour
     public Tile? CreateBirthArea(Actor actor, bool must)
     {
         Tile center;
-        List<Tile> area;
+        IEnumerable<Tile> area;
 
         if (GuideController.Inst.Running)
         {
             center = GuideController.Inst.GetActorBirthTile(actor.ID);
-            area = Square(center);
+            area = data.CreateSquare(center.x - 1, center.y - 1, 3, 3);
         }
         else if (must)
         {
@@ -177,7 +177,7 @@ public class Stage : MonoBehaviour
                 return null;
             }
             center = t.Value;
-            area = Square(center);
+            area = data.CreateSquare(center.x - 1, center.y - 1, 3, 3);
         }
 
         foreach (var t in area)
@@ -188,19 +188,6 @@ public class Stage : MonoBehaviour
         }
 
         return center;
-    }
-
-    List<Tile> Square(Tile center)
-    {
-        List<Tile> ret = new List<Tile>();
-        for (int y = center.y - 1; y <= center.y + 1; ++y)
-        {
-            for (int x = center.x - 1; x <= center.x + 1; ++x)
-            {
-                ret.Add(new Tile(x, y));
-            }
-        }
-        return ret;
     }
 
     /// <summary>
@@ -262,12 +249,12 @@ public class Stage : MonoBehaviour
             {
                 return;
             }
-            int id = y * Width + x;
-            if (reached[id] || blocked[id] || data.GetTile(x, y).owner == actor.ID)
+            TileData td = data.GetTile(x, y);
+            if (reached[td.ID] || blocked[td.ID] || td.owner == actor.ID)
             {
                 return;
             }
-            reached[id] = true;
+            reached[td.ID] = true;
             open.Enqueue(new Tile(x, y));
         };
         for (int x = minX - 1; x <= maxX + 1; ++x)
