@@ -98,7 +98,7 @@ public class Actor : MonoBehaviour
         stage_ = Stage.Inst;
         // The player and the guided tutorial always start facing direction 0; bots pick one of
         // four at random.
-        dir_ = (ID == 1 || GuideController.Inst.Running) ? 0 : UnityEngine.Random.Range(0, 4);
+        dir_ = (ID == OID.MainPlayer || GuideController.Inst.Running) ? 0 : UnityEngine.Random.Range(0, 4);
 
         dirNext_ = -1;
         // 80*80*0.0003 gives a speed of 1.92 units per second.
@@ -121,7 +121,7 @@ public class Actor : MonoBehaviour
     void SetNameAndAvatar(bool init)
     {
         // On rebirth the player keeps its name and avatar; only bots are renamed and reskinned.
-        if (!init && ID == 1)
+        if (!init && ID == OID.MainPlayer)
         {
             return;
         }
@@ -135,7 +135,7 @@ public class Actor : MonoBehaviour
         else
         {
             name_ = NameController.Inst().GetActorName(ID);
-            avatarID = ID == 1 ? PlayerManager.Inst.CurrentAvatar : AvatarManager.Inst.RandomAvatar();
+            avatarID = ID == OID.MainPlayer ? PlayerManager.Inst.CurrentAvatar : AvatarManager.Inst.RandomAvatar();
         }
         avatar_ = new ActorAvatar(ID, avatarID, GetComponent<SpriteRenderer>());
 
@@ -261,7 +261,7 @@ public class Actor : MonoBehaviour
         {
             ActorController.Inst().OnActorRealmChange(this, realm_.Count, -1);
 
-            if (ID == 1)
+            if (ID == OID.MainPlayer)
             {
                 SgFocus.Inst().WetherFocusInOut(realm_.Count, -1);
             }
@@ -306,7 +306,7 @@ public class Actor : MonoBehaviour
 
         ActorController.Inst().OnActorRealmChange(this, realm_.Count, 1);
 
-        if (ID == 1)
+        if (ID == OID.MainPlayer)
         {
             SgFocus.Inst().WetherFocusInOut(realm_.Count, 1);
 
@@ -540,7 +540,7 @@ public class Actor : MonoBehaviour
 
         ActorController.Inst().OnActorRealmChange(this, 0, -1);
 
-        if (ID == 1)
+        if (ID == OID.MainPlayer)
         {
             SgFocus.Inst().WetherFocusInOut(0, -1);
             Messenger.Broadcast("PlayerDead");
@@ -590,7 +590,7 @@ public class Actor : MonoBehaviour
     {
         amountKilled_++;
 
-        if (ID == 1 && ActorController.OnPlayerKilling != null)
+        if (ID == OID.MainPlayer && ActorController.OnPlayerKilling != null)
         {
             ActorController.OnPlayerKilling(actor, amountKilled_);
         }

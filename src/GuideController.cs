@@ -150,7 +150,7 @@ public class GuideController : MonoBehaviour {
 			if (steps_[step_].block) {
 				Block(true);
 				// While blocked the stage is paused until the player swipes in this direction.
-				ShowFingureMove(GetNextDir(1));
+				ShowFingureMove(GetNextDir(OID.MainPlayer));
 			} else {
 				if (step_ == steps_.Length - 1) {
 					running_ = false;
@@ -200,7 +200,7 @@ public class GuideController : MonoBehaviour {
 		if (routeIndex < route.Length && t.Equals(route[routeIndex])) {
 			routeIndex = ++actorRouteIndexes_[actor.ID];
 
-			if (actor.ID == 1) {
+			if (actor.ID == OID.MainPlayer) {
 				// Advancing to index k places the player on tutorial step k-1; for example,
 				// reaching the first waypoint starts step 0.
 				step_ = routeIndex - 1;
@@ -236,9 +236,9 @@ public class GuideController : MonoBehaviour {
 	/// </summary>
 	public bool IsPlayerInputValid(int dir) {
 		if (blocked_) {
-			if (ActorCompleteRoute(1)) {
+			if (ActorCompleteRoute(OID.MainPlayer)) {
 				return false;
-			} else if (dir == GetNextDir(1)) {
+			} else if (dir == GetNextDir(OID.MainPlayer)) {
 				blocked_ = false;
 				Stage.Inst.Paused = false;
 				HideFingureMove();

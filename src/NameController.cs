@@ -38,7 +38,7 @@ public class NameController {
 		string ret = actorNames_[actor - 1];
 
 		// Player 1's name is always the same
-		if (actor != 1) {
+		if (actor != OID.MainPlayer) {
 			actorNames_[actor - 1] = NextRandomName();
 		}
 

@@ -22,7 +22,7 @@ public class UIKillingFloat : MonoBehaviour
         ActorController.OnPlayerKilling += (Actor actor, int killed) =>
         {
             // Actor 1 is taken as the local player, the killer shown on the left.
-            var player = ActorController.Inst().GetActor(1);
+            var player = ActorController.Inst().GetActor(OID.MainPlayer);
             Name1Bg.color = player.Avatar.ColorPower;
             Name1.text = player.GetName();
             Name2Bg.color = actor.Avatar.ColorPower;
