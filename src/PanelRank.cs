@@ -118,7 +118,7 @@ public class PanelRank : PanelBase
         {
             items = itemsList_[iMode, icategory] = new List<GameObject>();
         }
-        SetItemsForData(items, data == null ? null : data[((int)category_ == 0 ? "percent" : "kill")], dirty);
+        SetItemsForData(items, data == null ? null : data[(category_ == Category.Percent ? "percent" : "kill")], dirty);
     }
 
     void SetItemsForData(List<GameObject> items, JsonData data,bool dirty)

@@ -136,13 +136,13 @@ public class PlayerManager {
 
     public void UpdateScore(float percent, int kill)
     {
-        // Mode value 0 is "free", any other "limit"; the value also indexes the two-entry best
-        // arrays.
-        string mode = ((int)CurrentGameMode == 0) ? "free" : "limit";
+        // DeadMath is "free", any other mode "limit"; the mode's value also indexes the two-entry
+        // best arrays.
+        string mode = (CurrentGameMode == GameMode.DeadMath) ? "free" : "limit";
         int iMode = (int)CurrentGameMode;
 
-        float bestPercent = BestPercent[(int)CurrentGameMode];
-        float bestKill = BestKill[(int)CurrentGameMode];
+        float bestPercent = BestPercent[iMode];
+        float bestKill = BestKill[iMode];
 
 		Trace.Log ("UpdatePercent " + percent + " " + bestPercent + " " + NeverDestroy.Inst);
         if(percent > bestPercent)
@@ -187,7 +187,7 @@ public class PlayerManager {
 
     public void GetRankList(GameMode mode, System.Action<LitJson.JsonData,int> callback)
     {
-        string type = ((int)mode == 0) ? "free" : "limit";
+        string type = (mode == GameMode.DeadMath) ? "free" : "limit";
         NetworkService.Inst.SendMsg(NetworkMsgs.GetRankList, new Dictionary<string, string>
         { {"mode", type} }, callback);
     }
