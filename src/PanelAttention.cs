@@ -70,6 +70,6 @@ public class PanelAttention : PanelBase
     private void saveState()
     {
         PlayerPrefs.SetInt("actived-code", 1);
-        Messenger.Broadcast("ActivedCode");
+        Messenger.Broadcast(Message.ActivedCode);
     }
 }

@@ -110,7 +110,7 @@ public class PlayerManager {
         }
 
 		Trace.Log ("OnGetUserInfo");
-        Messenger<string>.Broadcast("UpdateNickname", NickName);
+        Messenger<string>.Broadcast(Message.UpdateNickname, NickName);
     }
 
 	public void UpdateUserInfo() {
@@ -203,7 +203,7 @@ public class PlayerManager {
                     case 0:
                         Toast.Show("修改成功！");
                         NickName = nickname;
-                        Messenger<string>.Broadcast("UpdateNickname", NickName);
+                        Messenger<string>.Broadcast(Message.UpdateNickname, NickName);
                         break;
                     case 4:
                         Toast.Show("昵称已存在");
