@@ -277,7 +277,7 @@ public class Actor : MonoBehaviour
         {
             if (crown_ == null)
             {
-                crown_ = Instantiate(Crown, trans_) as GameObject;
+                crown_ = Instantiate(Crown, trans_);
             }
         }
         else

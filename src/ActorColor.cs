@@ -22,7 +22,7 @@ public class ActorColor
         float lighten = 1.1f;
         // Index 0 is clear for unowned tiles; indices 1 to 15 are actor IDs. Multiplying by 1.1
         // can push channels past 1.
-        Color[] arr = new Color[] {
+        return new Color[] {
             Color.clear,
             ParseColor("37b172") * lighten,
             ParseColor("66ed96") * lighten,
@@ -40,6 +40,5 @@ public class ActorColor
             ParseColor("f76762") * lighten,
             ParseColor("fab437") * lighten
             };
-        return arr;
     }
 }

@@ -17,8 +17,7 @@ public class PanelAttention : PanelBase
 
     public void SaveToAlbum()
     {
-        var c2d = Code2D.sprite.texture;
-        byte[] bytes = c2d.EncodeToPNG();
+        byte[] bytes = Code2D.sprite.texture.EncodeToPNG();
         // The texture is written to a file first because the album copy takes a path.
         string path = Application.persistentDataPath + "/code2d.png";
         Trace.Log("persistent " + path);

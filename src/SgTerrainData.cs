@@ -176,9 +176,7 @@ public class SgTerrainData {
 		int i = (block / BlockLength), j = (block % BlockLength);
 		int tx = j * BlockSize, ty = i * BlockSize;
 
-		Tile? ret = new Tile(tx + BlockSize / 2, ty + BlockSize / 2);
-
-		return ret;
+		return new Tile(tx + BlockSize / 2, ty + BlockSize / 2);
 	}
 
 	public List<Tile> GetRandomBirthArea(int block) {

@@ -23,9 +23,8 @@ public class UIPager : MonoBehaviour
     void Start ()
     {
         canvas_ = GameObject.Find("Canvas").GetComponent<Canvas>();
-        var parent = canvas_.transform as RectTransform;
         // Touches are tested against the whole canvas rect, not this pager's own rect.
-        trans_ = parent as RectTransform;
+        trans_ = canvas_.transform as RectTransform;
         pageWidth_ = (transform as RectTransform).rect.width;
     }
 	
