@@ -58,7 +58,7 @@ public class PanelRank : PanelBase
         }
         dataRequested_[iMode] = true;
         PlayerManager.Inst.GetRankList(mode,
-        (JsonData data, int arg2) =>
+        (JsonData data, int error) =>
         {
             data_[iMode] = data;
             // New data invalidates both categories of this mode. The view redraws only if the user
@@ -92,12 +92,12 @@ public class PanelRank : PanelBase
 
     public void SwitchCategory(int c)
     {
-        Category c2 = (Category)c;
-        if (category_ == c2)
+        Category category = (Category)c;
+        if (category_ == category)
         {
             return;
         }
-        category_ = c2;
+        category_ = category;
         UpdateItems();
     }
 

@@ -14,9 +14,9 @@ public class SgBackgroundAdapter : MonoBehaviour {
 		SpriteRenderer bgSprite = GetComponent<SpriteRenderer>();
 		Vector2 extSize = bgSprite.sprite.rect.size
 				/ bgSprite.sprite.pixelsPerUnit / 2f;
-		float wSize = Camera.main.orthographicSize;
-		float hSize = wSize * Camera.main.aspect;
-		float sx = hSize / extSize.x, sy = wSize / extSize.y;
+		float hSize = Camera.main.orthographicSize;
+		float wSize = hSize * Camera.main.aspect;
+		float sx = wSize / extSize.x, sy = hSize / extSize.y;
 
 		bgSprite.transform.localScale = new Vector2(
 				Mathf.Max(sx, sy), Mathf.Max(sx, sy));

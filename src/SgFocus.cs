@@ -63,12 +63,12 @@ public class SgFocus : MonoBehaviour {
 	public void WetherFocusInOut(int tiles, int change) {
 		// This is the share of the map that is owned; for example, 300 tiles out of 10000 gives
 		// 0.03, which is level 2.
-		float aspect = tiles * 1f / Stage.Inst.TileArea;
+		float share = tiles * 1f / Stage.Inst.TileArea;
 		bool zoom = false;
 		if (change > 0) {
 			while (focusIndex_ < focusSizes.Length - 1) {
 				float thrd = focusThreasholds[focusIndex_ + 1];
-				if (aspect >= thrd) {
+				if (share >= thrd) {
 					focusIndex_++;
 					zoom = true;
 				} else {
@@ -78,7 +78,7 @@ public class SgFocus : MonoBehaviour {
 		} else {
 			while (focusIndex_ > 0) {
 				float thrd = focusThreasholds[focusIndex_];
-				if (aspect < thrd) {
+				if (share < thrd) {
 					focusIndex_--;
 					zoom = true;
 				} else {

@@ -31,7 +31,7 @@ public class UIPager : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        float exp = 0;
+        float lastMoveX = 0;
 
 	    // Presses are ignored while a UI element holds selection, so tapping a button does not
 	    // start a drag.
@@ -54,7 +54,7 @@ public class UIPager : MonoBehaviour
 
             Vector2 diff = mousePos - mousePosPrv_;
             diff.y = 0;
-            exp = diff.x;
+            lastMoveX = diff.x;
             Content.anchoredPosition = Content.anchoredPosition + diff;
 
             mousePosPrv_ = mousePos;
@@ -71,9 +71,9 @@ public class UIPager : MonoBehaviour
             // one page as a flick.
             if(target == page_)
             {
-                if (exp > 5)
+                if (lastMoveX > 5)
                     target++;
-                if (exp < -5)
+                if (lastMoveX < -5)
                     target--;
             }
             // Clamped to the four pages the indicators cover; PageIndicators must hold at least
