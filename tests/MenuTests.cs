@@ -3,20 +3,20 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu's jobs, J1-J14, typed as a user would.</summary>
+/// <summary>The menu's jobs, typed as a user would.</summary>
 public class MenuTests : GameTest
 {
     const string Index = "Canvas/UIMgr/Index/";
     const string Toast = "Canvas/UIMgr/Others/Toast/Text";
 
     [Fact]
-    public void J1_LaunchShowsTheNicknameFromTheServer()
+    public void LaunchShowsTheNicknameFromTheServer()
     {
         Assert.StartsWith("游客", Screen(Index + "Nickname"));
     }
 
     [Fact]
-    public void J3_PanelsOpenWithHistoryAndPopIn()
+    public void PanelsOpenWithHistoryAndPopIn()
     {
         Run("tap BtnPersonal");
         var panel = GameObject.Find("Personal").transform;
@@ -32,7 +32,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J4_QQSignInShowsItsNicknameAndPortrait()
+    public void QQSignInShowsItsNicknameAndPortrait()
     {
         Run("tap BtnPersonal");
         Assert.Equal(PlayerManager.Inst.NickName, Screen("Canvas/UIMgr/Personal/Nickname"));
@@ -42,7 +42,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J5_NicknameChangesOnce()
+    public void NicknameChangesOnce()
     {
         Run("tap BtnPersonal", "tap Wechat", "type NameInput ", "tap Alter");
         Assert.Equal("昵称不能为空", Screen(Toast));
@@ -61,7 +61,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J6_ActivationCodeAddsCoinsAndHidesItsButton()
+    public void ActivationCodeAddsCoinsAndHidesItsButton()
     {
         float crystalY = GameObject.Find("BtnCrystal").GetComponent<RectTransform>().anchoredPosition.y;
         Run("tap BtnAttention", "tap Acquire");
@@ -81,7 +81,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J7_QRCodeIsSavedToTheAlbum()
+    public void QRCodeIsSavedToTheAlbum()
     {
         Run("tap BtnAttention", "tap Save");
         byte[] png = File.ReadAllBytes(Path.Combine(AndroidDevice.AlbumPath, "code2d.png"));
@@ -89,7 +89,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J8_ShareRewardsShowLinkShareAndCopy()
+    public void ShareRewardsShowLinkShareAndCopy()
     {
         Run("tap BtnCrystal");
         Assert.Equal(ShareManager.Inst.GetShareURL().Substring(0, 30) + "...", Screen("Canvas/UIMgr/Crystal/Url"));
@@ -102,7 +102,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J9_InviteSharesAndClaimsThePrizeOnce()
+    public void InviteSharesAndClaimsThePrizeOnce()
     {
         Run("tap BtnInvite");
         Assert.Contains(PlayerManager.Inst.NickName, Screen("Canvas/UIMgr/Invite/Desc"));
@@ -121,7 +121,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J10_SkinShopBuysAndSwitchesTheSkinInUse()
+    public void SkinShopBuysAndSwitchesTheSkinInUse()
     {
         // A failed price list leaves the shop empty, and the next open asks again.
         string host = new System.Uri(NetworkService.MsgUrl).Host;
@@ -147,7 +147,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J11_LeaderboardPerModeAndCategory()
+    public void LeaderboardPerModeAndCategory()
     {
         Run("tap BtnRank", "wait 0.5");
         Assert.Equal(new[] { "小龙虾", "阿飞", "Lily" }, Rows("Name"));
@@ -167,7 +167,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J12_SettingsAreKeptAndReadWhenSoundManagerStarts()
+    public void SettingsAreKeptAndReadWhenSoundManagerStarts()
     {
         Run("tap BtnSettings", "tap Music", "tap Sound", "tap Close", "tap BtnSettings");
         Assert.Equal("off", Screen("Canvas/UIMgr/Settings/Music"));
@@ -178,7 +178,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J13_GuidePagesSwipeAndTheFirstRunHint()
+    public void GuidePagesSwipeAndTheFirstRunHint()
     {
         Run("tap GuideIndex/Dialog");
         Assert.Equal("finger", Screen("Canvas/GuideIndex/Fingure"));
@@ -190,7 +190,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J14_LostConnectionShowsSpinnerThenRetries()
+    public void LostConnectionShowsSpinnerThenRetries()
     {
         Run("net off", "tap BtnRank", "wait 0.5");
         Assert.Equal("spinner", Screen("Canvas/UIMgr/Others/Waiting/Spinner"));

@@ -3,11 +3,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The round's jobs, J2 and J15-J19, played from the menu.</summary>
+/// <summary>The round's jobs, played from the menu.</summary>
 public class RoundTests : RoundTest
 {
     [Fact]
-    public void J2_RoundsStartInEitherMode()
+    public void RoundsStartInEitherMode()
     {
         StartRound("PlayFree");
         Assert.Equal(15, ActorController.Inst().ActorCount);
@@ -19,7 +19,7 @@ public class RoundTests : RoundTest
     }
 
     [Fact]
-    public void J15_SwipesOutAndBackEncloseLand()
+    public void SwipesOutAndBackEncloseLand()
     {
         StartRound("PlayFree");
         int before = Player.GetRealm().Count;
@@ -39,7 +39,7 @@ public class RoundTests : RoundTest
     }
 
     [Fact]
-    public void J16_CrossingATrailKillsItsOwner()
+    public void CrossingATrailKillsItsOwner()
     {
         StartRound("PlayFree");
         Actor bot = null;
@@ -65,7 +65,7 @@ public class RoundTests : RoundTest
     }
 
     [Fact]
-    public void J17_PlayersDeathShowsGameOverAndSendsBestScores()
+    public void PlayersDeathShowsGameOverAndSendsBestScores()
     {
         StartRound("PlayFree");
         Run("wait 15");
@@ -84,7 +84,7 @@ public class RoundTests : RoundTest
     }
 
     [Fact]
-    public void J18_TimedRoundCountsDownAndEndsEveryone()
+    public void TimedRoundCountsDownAndEndsEveryone()
     {
         StartRound("PlayLimit");
         Run("wait 64.5");
@@ -97,7 +97,7 @@ public class RoundTests : RoundTest
     }
 
     [Fact]
-    public void J19_FirstRoundRunsTheTutorialThenANormalRound()
+    public void FirstRoundRunsTheTutorialThenANormalRound()
     {
         Run("tap PlayFree");
         var tips = new List<string>();
