@@ -9,6 +9,13 @@ public class MenuTests : GameTest
     const string Index = "Canvas/UIMgr/Index/";
     const string Toast = "Canvas/UIMgr/Others/Toast/Text";
 
+    /// <summary>Types text into the input, taps Acquire and returns the toast the reply shows.</summary>
+    static string Acquire(string input, string text)
+    {
+        Run("type " + input + " " + text, "tap Acquire", "wait 0.5");
+        return Screen(Toast);
+    }
+
     [Fact]
     public void LaunchShowsTheNicknameFromTheServer()
     {
@@ -66,15 +73,11 @@ public class MenuTests : GameTest
         float crystalY = GameObject.Find("BtnCrystal").GetComponent<RectTransform>().anchoredPosition.y;
         Run("tap BtnAttention", "tap Acquire");
         Assert.Equal("请输入激活码", Screen(Toast));
-        Run("type CodeInput NOSUCH", "tap Acquire", "wait 0.5");
-        Assert.Equal("激活码不存在", Screen(Toast));
-        Run("type CodeInput SPRING", "tap Acquire", "wait 0.5");
-        Assert.Equal("激活码已使用", Screen(Toast));
-        Run("type CodeInput GIFT500", "tap Acquire", "wait 0.5");
-        Assert.Equal("恭喜您获得500金币", Screen(Toast));
+        Assert.Equal("激活码不存在", Acquire("CodeInput", "NOSUCH"));
+        Assert.Equal("激活码已使用", Acquire("CodeInput", "SPRING"));
+        Assert.Equal("恭喜您获得500金币", Acquire("CodeInput", "GIFT500"));
         Assert.Equal(GameServer.StartMoney + 500, PlayerManager.Inst.Money);
-        Run("type CodeInput WELCOME", "tap Acquire", "wait 0.5");
-        Assert.Equal("您已经使用过激活码了", Screen(Toast));
+        Assert.Equal("您已经使用过激活码了", Acquire("CodeInput", "WELCOME"));
         Run("tap Close");
         Assert.Null(Screen(Index + "BtnAttention/Text"));
         Assert.Equal(crystalY + 100, GameObject.Find("BtnCrystal").GetComponent<RectTransform>().anchoredPosition.y);
@@ -110,14 +113,10 @@ public class MenuTests : GameTest
         Assert.Contains("[share] WeChat", Log(() => Run("tap InviteWechat", "wait 0.1")));
         Run("tap Acquire");
         Assert.Equal("请输入好友的游戏昵称", Screen(Toast));
-        Run("type FriendInput " + PlayerManager.Inst.NickName, "tap Acquire", "wait 0.5");
-        Assert.Equal("参数错误", Screen(Toast));
-        Run("type FriendInput 无此人", "tap Acquire", "wait 0.5");
-        Assert.Equal("玩家不存在", Screen(Toast));
-        Run("type FriendInput Lily", "tap Acquire", "wait 0.5");
-        Assert.Equal("领取成功，恭喜您获得50金币", Screen(Toast));
-        Run("type FriendInput 阿飞", "tap Acquire", "wait 0.5");
-        Assert.Equal("你已经领取过了，不能再领取了哦！", Screen(Toast));
+        Assert.Equal("参数错误", Acquire("FriendInput", PlayerManager.Inst.NickName));
+        Assert.Equal("玩家不存在", Acquire("FriendInput", "无此人"));
+        Assert.Equal("领取成功，恭喜您获得50金币", Acquire("FriendInput", "Lily"));
+        Assert.Equal("你已经领取过了，不能再领取了哦！", Acquire("FriendInput", "阿飞"));
     }
 
     [Fact]
